@@ -23,34 +23,32 @@ public class ChangeFog : MonoBehaviour
     {
         if (change)
         {
-            // Each channel moves independently; with 0.01 steps the channels only reach exact
-            // equality if the gap is a multiple of 0.01, otherwise they overshoot and oscillate
-            // around the target.
+            // Each channel moves independently and stops on its target.
             if (prevColor.r > color.r)
             {
-                prevColor.r -= 0.01f;
+                prevColor.r = Mathf.Max(prevColor.r - 0.01f, color.r);
             }
             else if (prevColor.r < color.r)
             {
-                prevColor.r += 0.01f;
+                prevColor.r = Mathf.Min(prevColor.r + 0.01f, color.r);
             }
 
             if (prevColor.g > color.g)
             {
-                prevColor.g -= 0.01f;
+                prevColor.g = Mathf.Max(prevColor.g - 0.01f, color.g);
             }
             else if (prevColor.g < color.g)
             {
-                prevColor.g += 0.01f;
+                prevColor.g = Mathf.Min(prevColor.g + 0.01f, color.g);
             }
 
             if (prevColor.b > color.b)
             {
-                prevColor.b -= 0.01f;
+                prevColor.b = Mathf.Max(prevColor.b - 0.01f, color.b);
             }
             else if (prevColor.b < color.b)
             {
-                prevColor.b += 0.01f;
+                prevColor.b = Mathf.Min(prevColor.b + 0.01f, color.b);
             }
 
             RenderSettings.fogColor = new Color(prevColor.r, prevColor.g, prevColor.b);
@@ -66,8 +64,7 @@ public class ChangeFog : MonoBehaviour
                 RenderSettings.skybox.SetColor("_SkyTint", new Color(prevColor.r, prevColor.g, prevColor.b));
             }
 
-            // Exact float comparison ends the fade only when every channel lands precisely on the
-            // target.
+            // The fade ends once every channel stands on the target.
             if (prevColor.r == color.r && prevColor.g == color.g && prevColor.b == color.b)
             {
                 change = false;

@@ -207,28 +207,28 @@ public class Enemy : MonoBehaviour
             heartbeatInterval = 2f;
         }
 
-        // Pulse runs from red 0.525 toward the base colour by 0.025 per tick; it keeps running
-        // after reaching the base because redColor stays above zero.
+        // Pulse runs from red 0.525 toward the base colour by 0.025 per tick and settles on it; it
+        // keeps running there while the base has red, because redColor stays above zero.
         if (redColor > 0f) // change screen color
         {
             if (redColor > playerScript.fogColor.r)
             {
-                redColor -= 0.025f;
+                redColor = Mathf.Max(redColor - 0.025f, playerScript.fogColor.r);
             }
             else if (redColor < playerScript.fogColor.r)
             {
-                redColor += 0.025f;
+                redColor = Mathf.Min(redColor + 0.025f, playerScript.fogColor.r);
             }
 
             // Green and blue only rise, so they never come back down on their own.
             if (greenColor < playerScript.fogColor.g)
             {
-                greenColor += 0.025f;
+                greenColor = Mathf.Min(greenColor + 0.025f, playerScript.fogColor.g);
             }
 
             if (blueColor < playerScript.fogColor.b)
             {
-                blueColor += 0.025f;
+                blueColor = Mathf.Min(blueColor + 0.025f, playerScript.fogColor.b);
             }
 
             RenderSettings.fogColor = new Color(redColor, greenColor, blueColor);

@@ -43,19 +43,19 @@ public class MovingPlatform : MonoBehaviour
         // Exact Vector3 equality works here because MoveTowards lands exactly on the target.
         if (move && pauseTimer > pauseLength)
         {
-            if (!conveyorBelt.isPlaying)
+            if (!conveyorBelt.isPlaying && (!direction || alternate))
             {
                 conveyorBelt.Play();
             }
 
             // Reaching an end restarts the pause, so the platform waits pauseLength there.
-            if (transform.position == endpoint2) // destination is endpoint 2, reset timer, set direction true, and reset audio
+            if (transform.position == endpoint2 && !direction) // destination is endpoint 2, reset timer, set direction true, and reset audio
             {
                 pauseTimer = 0f;
                 direction = true;
                 conveyorBelt.Stop();
             }
-            else if (transform.position == endpoint1) // destination is endpoint 1, reset timer, set direction false, and reset audio
+            else if (transform.position == endpoint1 && direction) // destination is endpoint 1, reset timer, set direction false, and reset audio
             {
                 pauseTimer = 0f;
                 direction = false;
