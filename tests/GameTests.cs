@@ -344,7 +344,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job13_EndingFadesOutForHalfTwoSecondsLoadsTheEndingAndShowsTheWin()
+    public void Job13_EndingFadesOutForOneAndAHalfSecondsThenLoadsTheEndingAndShowsTheWin()
     {
         Scenes.Run(1);
         Enter(l.ending);
