@@ -48,6 +48,7 @@ public static class Program
         Input.axes["Mouse Y"] = -5;
         Scenes.Run(1, l.start);
         Input.axes.Clear();
+        Scenes.Run(1, l.start); // a frame's mouse input turns on the next physics tick
         Step("look right and down: facing " + l.player.transform.forward);
         Input.axes["Mouse X"] = -45;
         Scenes.Run(1, l.start);
@@ -91,7 +92,7 @@ public static class Program
         Step("respawned at checkpoint 2");
 
         Input.Click();
-        Scenes.Run(1, l.far);
+        Scenes.Run(2, l.far);
         Step("click: the sounds replay");
 
         l.player.transform.position = l.ending.transform.position;

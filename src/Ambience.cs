@@ -34,6 +34,8 @@ public class Ambience : MonoBehaviour
     {
         if (other.gameObject.tag == "Player")
         {
+            // Unmuted first, as an earlier entry may have muted it.
+            sound.mute = false;
             sound.Play();
             startedSound = true;
         }

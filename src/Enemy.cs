@@ -207,8 +207,8 @@ public class Enemy : MonoBehaviour
             heartbeatInterval = 2f;
         }
 
-        // Pulse runs from red 0.525 toward the base colour by 0.025 per tick and settles on it; it
-        // keeps running there while the base has red, because redColor stays above zero.
+        // Pulse runs from red 0.525 toward the base colour by 0.025 per tick and ends once it stands
+        // on it.
         if (redColor > 0f) // change screen color
         {
             if (redColor > playerScript.fogColor.r)
@@ -240,6 +240,11 @@ public class Enemy : MonoBehaviour
             else if (RenderSettings.skybox.HasProperty("_SkyTint"))
             {
                 RenderSettings.skybox.SetColor("_SkyTint", new Color(redColor, greenColor, blueColor));
+            }
+
+            if (redColor == playerScript.fogColor.r && greenColor >= playerScript.fogColor.g && blueColor >= playerScript.fogColor.b)
+            {
+                redColor = 0f;
             }
         }
     }

@@ -84,14 +84,15 @@ public class MovingPlatform : MonoBehaviour
         // speed is frame based here, not fixed.
         if (move && pauseTimer > pauseLength)
         {
+            Vector3 previous = transform.position;
             if (!direction) // direction false
             {
                 transform.position = Vector3.MoveTowards(transform.position, endpoint2, 5f * Time.deltaTime);
                 if (contact)
                 {
-                    // Pulls the player toward the endpoint's horizontal position at the same
-                    // speed, keeping the player's height.
-                    player.transform.position = Vector3.MoveTowards(player.transform.position, new Vector3(endpoint2.x, player.transform.position.y, endpoint2.z), 5f * Time.deltaTime);
+                    // Moves the player by the platform's horizontal travel, keeping the player's
+                    // height.
+                    player.transform.position += new Vector3(transform.position.x - previous.x, 0f, transform.position.z - previous.z);
                 }
             }
             else if (direction && alternate) // direction true and alternate true
@@ -99,7 +100,7 @@ public class MovingPlatform : MonoBehaviour
                 transform.position = Vector3.MoveTowards(transform.position, endpoint1, 5f * Time.deltaTime);
                 if (contact)
                 {
-                    player.transform.position = Vector3.MoveTowards(player.transform.position, new Vector3(endpoint1.x, player.transform.position.y, endpoint1.z), 5f * Time.deltaTime);
+                    player.transform.position += new Vector3(transform.position.x - previous.x, 0f, transform.position.z - previous.z);
                 }
             }
         }

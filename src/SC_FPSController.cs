@@ -27,6 +27,10 @@ public class SC_FPSController : MonoBehaviour
     private Rigidbody rb;
     private CharacterController characterController;
     private float rotationX;
+    // Mouse input of the frames since the last physics tick
+    private float mouseX;
+    private float mouseY;
+    private bool mouseClicked;
     private Vector3 hitNormal;
     private bool isGrounded;
     private bool jumping;
@@ -113,6 +117,16 @@ public class SC_FPSController : MonoBehaviour
         {
             RenderSettings.skybox.SetColor("_SkyTint", new Color(fogColor.r, fogColor.g, fogColor.b));
         }
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // Mouse deltas and clicks come per frame, while physics ticks may run less or more often, so
+        // they are gathered here for the next tick.
+        mouseX += Input.GetAxis("Mouse X");
+        mouseY += Input.GetAxis("Mouse Y");
+        mouseClicked |= Input.GetMouseButtonDown(0);
     }
 
     void FixedUpdate()
@@ -207,10 +221,12 @@ public class SC_FPSController : MonoBehaviour
         }
 
         // camera movement
-        rotationX += -Input.GetAxis("Mouse Y") * lookSpeed;
+        rotationX += -mouseY * lookSpeed;
         rotationX = Mathf.Clamp(rotationX, -lookXLimit, lookXLimit);
         playerCamera.transform.localRotation = Quaternion.Euler(rotationX, 0, 0);
-        transform.rotation *= Quaternion.Euler(0, Input.GetAxis("Mouse X") * lookSpeed, 0);
+        transform.rotation *= Quaternion.Euler(0, mouseX * lookSpeed, 0);
+        mouseX = 0f;
+        mouseY = 0f;
 
         // Falling 50 units below the height of the last platform, field or ending left counts as a
         // death.
@@ -220,8 +236,9 @@ public class SC_FPSController : MonoBehaviour
         }
 
         // clicking the mouse replays the ambience
-        if (Input.GetMouseButtonDown(0))
+        if (mouseClicked)
         {
+            mouseClicked = false;
             // platform and field sounds
             for (int i = 0; i < platforms.Length; i++)
             {

@@ -71,6 +71,8 @@ public class GameTests
         Input.axes["Mouse X"] = 45;
         Input.axes["Mouse Y"] = 100;
         Scenes.Run(1, l.start);
+        Input.axes.Clear();
+        Scenes.Run(1, l.start); // the frame's mouse input turns on the next physics tick
         Assert.Equal(1f, player.forward.x, 4);
         Assert.Equal(MathF.Sqrt(0.5f), l.camera.transform.forward.y, 4); // tilted up to lookXLimit, 45
     }
@@ -136,7 +138,7 @@ public class GameTests
         Assert.False(Player.canMove);
 
         Input.Click();
-        Scenes.Run(1);
+        Scenes.Run(2);
         foreach (string sound in new[] { "Start hum", "Ledge hum", "Far hum", "Field hum", "doom" })
         {
             Assert.Equal(1, Count("[sound] " + sound));
@@ -191,10 +193,11 @@ public class GameTests
         Transform platform = l.conveyor.transform;
         Scenes.Run(40, l.start);
         Assert.Equal(50f, platform.position.z);
-        l.player.transform.position = platform.position;
+        l.player.transform.position = platform.position + new Vector3(2, 0, 0); // off its centre
         Scenes.Run(11, l.conveyor);
         Assert.Equal(51f, platform.position.z, 3);
         Assert.Equal(51f, l.player.transform.position.z, 3);
+        Assert.Equal(2f, l.player.transform.position.x, 3);
         Assert.Equal(1, Count("[sound] conveyor"));
 
         Scenes.Run(100, l.conveyor, () => platform.position.z == 60);
@@ -264,6 +267,9 @@ public class GameTests
         Scenes.Run(20);
         Assert.Equal(baseColor, RenderSettings.fogColor);
         Assert.Equal(1, Count("[sound] heartbeat"));
+        RenderSettings.fogColor = Color.black;
+        Scenes.Run(1);
+        Assert.Equal(Color.black, RenderSettings.fogColor); // the pulse has ended
     }
 
     [Theory]
@@ -333,6 +339,8 @@ public class GameTests
         Assert.False(l.ambience.GetComponent<AudioSource>().mute);
         Scenes.Run(3);
         Assert.True(l.ambience.GetComponent<AudioSource>().mute);
+        Enter(l.ambience);
+        Assert.DoesNotContain("(muted)", output.ToString()); // heard again on the next entry
     }
 
     [Fact]
