@@ -11,7 +11,7 @@ public class Ending : MonoBehaviour
 {
     [SerializeField] private bool scene;
     private Image fade;
-    private TMP_Text checkpoint;
+    private TMP_Text checkpointText;
     private float timer;
     private bool begin;
 
@@ -19,7 +19,7 @@ public class Ending : MonoBehaviour
     void Start()
     {
         fade = GameObject.FindGameObjectWithTag("Fade").GetComponent<Image>();
-        checkpoint = GameObject.FindGameObjectWithTag("CheckpointText").GetComponent<TMP_Text>();
+        checkpointText = GameObject.FindGameObjectWithTag("CheckpointText").GetComponent<TMP_Text>();
     }
 
     void FixedUpdate()
@@ -45,7 +45,7 @@ public class Ending : MonoBehaviour
             fade.color = new Color(0, 0, 0, fade.color.a - 0.02f);
             if (fade.color.a <= 0)
             {
-                checkpoint.text = "Congratulations! You beat the game!";
+                checkpointText.text = "Congratulations! You beat the game!";
             }
         }
     }
