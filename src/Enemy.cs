@@ -8,7 +8,7 @@ public class Enemy : MonoBehaviour
 {
     private Rigidbody rb;
     private Vector3 startingPosition;
-    private bool mode;
+    private bool chasing;
     private FieldOfView fov;
 
     [SerializeField] private bool big;
@@ -44,7 +44,7 @@ public class Enemy : MonoBehaviour
     {
         rb = GetComponent<Rigidbody>();
         startingPosition = gameObject.transform.position; // store start position
-        mode = false; // default navigate mode
+        chasing = false; // default navigate mode
         fov = GetComponent<FieldOfView>(); // refer to Field-of-View
 
         // initialize movement boundaries
@@ -68,7 +68,7 @@ public class Enemy : MonoBehaviour
     {
         footstepsTimer += Time.deltaTime; // tick up timer for walking sound effects
 
-        if (!mode) // navigate
+        if (!chasing) // navigate
         {
             // Translate moves in local space, so wandering is always straight ahead at 0.1 units
             // per tick.
@@ -121,8 +121,7 @@ public class Enemy : MonoBehaviour
             Vector3 direction = player.transform.position - transform.position; // look at player
             // Flattened so the monster turns only around the vertical axis.
             direction.y = 0;
-            Quaternion toRotate = Quaternion.LookRotation(direction);
-            rb.transform.rotation = toRotate;
+            rb.transform.rotation = Quaternion.LookRotation(direction);
             if (!big)
             {
                 rb.transform.Translate(new Vector3(0, 0, 0.15f)); // speed up
@@ -137,7 +136,7 @@ public class Enemy : MonoBehaviour
         // a platform stops the chase.
         if (fov.canSeePlayer && playerScript.GetHeartbeat()) // if we can see the player
         {
-            mode = true; // chase
+            chasing = true; // chase
             if (!screamed)
             {
                 scream.Play(); // THE BIG SCREAM
@@ -146,7 +145,7 @@ public class Enemy : MonoBehaviour
         }
         else
         {
-            mode = false; // navigate
+            chasing = false; // navigate
             // Resetting lets the scream play again on the next sighting.
             screamed = false;
         }
@@ -261,7 +260,7 @@ public class Enemy : MonoBehaviour
         if (collision.gameObject.tag == "Player")
         {
             playerScript.Death();
-            mode = false; // navigate
+            chasing = false; // navigate
 
             // back to start
             gameObject.transform.position = startingPosition;
@@ -276,7 +275,7 @@ public class Enemy : MonoBehaviour
         if (other.gameObject.tag == "Player")
         {
             playerScript.Death();
-            mode = false; // navigate
+            chasing = false; // navigate
             gameObject.transform.position = startingPosition; // back to start
         }
     }
