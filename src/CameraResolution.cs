@@ -17,7 +17,7 @@ public class CameraResolution : MonoBehaviour
         }
 
         float targetaspect = 16.0f / 9.0f;
-        float windowaspect = (float)Screen.width / (float)Screen.height;
+        float windowaspect = (float)Screen.width / Screen.height;
 
         float scaleheight = windowaspect / targetaspect;
 
@@ -58,13 +58,12 @@ public class CameraResolution : MonoBehaviour
         // Outside the editor, clears the whole screen to black before culling so the bar areas
         // hold no leftover image, then restores the viewport.
         if (Application.isEditor) return;
-        Rect wp = Camera.main.rect;
-        Rect nr = new Rect(0, 0, 1, 1);
+        Rect viewport = Camera.main.rect;
 
-        Camera.main.rect = nr;
+        Camera.main.rect = new Rect(0, 0, 1, 1);
         GL.Clear(true, true, Color.black);
 
-        Camera.main.rect = wp;
+        Camera.main.rect = viewport;
 
     }
 
